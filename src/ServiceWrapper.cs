@@ -17,6 +17,7 @@ namespace KactusDiscovery
         {
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
                 new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            KnownTypesBehavior.Apply(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
     }

@@ -69,6 +69,10 @@ namespace AppServerComBridge
             g_valueA = valueA;
             g_valueB = valueB;
             var client = new KactusDiscovery.ServiceWrapper<IAppServerService>(valueA, valueB);
+            // The channel being replaced, often faulted after a failure, is aborted so that its
+            // connection does not stay open.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             // Every remote call goes through this channel, so no other method works until
             // Set_Appserver has run.
             com = client.Channel;
@@ -110,12 +114,9 @@ namespace AppServerComBridge
             }
             catch (TimeoutException te)
             {
-                // Unlike most methods here, a timeout also reconnects and retries, so the same
-                // Delta can be applied twice if the first call did reach the server.
-                InicializaServer();
-                mresult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (mresult == null ? (object)System.DBNull.Value : mresult);
-
+                // A timeout is reported instead of retried, because the Delta may already have
+                // been applied on the server.
+                throw new System.Runtime.InteropServices.COMException(te.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -592,14 +593,9 @@ namespace AppServerComBridge
             }
             catch (TimeoutException te)
             {
-                // Timeouts reconnect and rerun the statement, so a statement that reached the
-                // server may run twice.
-                InicializaServer();
-                object[] vrIn = (object[])pDataIN;
-                object[] vrOut;
-                int mresult = com.EjecutarSQL(vrIn, out vrOut, out pStError);
-                pDataOUT = vrOut;
-                return mresult;
+                // A timeout is reported instead of retried, because the statement may already
+                // have run on the server.
+                throw new System.Runtime.InteropServices.COMException(te.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

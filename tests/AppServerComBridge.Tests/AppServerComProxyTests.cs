@@ -1,12 +1,27 @@
 using System;
 using System.IO;
+using System.Reflection;
+using System.ServiceModel;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace AppServerComBridge.Tests
 {
     public class AppServerComProxyTests
     {
+        /// <summary>
+        /// Pauses the stand-in and shortens the proxy's timeout, so that its next call times out
+        /// after the request is sent; the stand-in resumes a second later and then answers it.
+        /// </summary>
+        static Task TimeOutNextCall(StandIn server, AppServerComProxy proxy)
+        {
+            var channel = (IContextChannel)typeof(AppServerComProxy).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(proxy);
+            channel.OperationTimeout = TimeSpan.FromMilliseconds(500);
+            server.Signal("STOP");
+            return Task.Delay(1000).ContinueWith(delay => server.Signal("CONT"));
+        }
+
         [Fact]
         public void CallBeforeSetAppserverRaisesComException()
         {
@@ -48,6 +63,9 @@ namespace AppServerComBridge.Tests
                 string error;
                 Assert.Equal(1, proxy.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
                 Assert.Equal(new object[] { "07", "SELECT 1" }, (object[])dataOut);
+                var resumed = TimeOutNextCall(server, proxy);
+                Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => proxy.EjecutarSQL(new object[] { "INSERT" }, out dataOut, out error)).Message);
+                resumed.Wait();
             }
         }
 
@@ -110,6 +128,9 @@ namespace AppServerComBridge.Tests
                 Assert.Contains("EMP", (string)proxy.AS_GetProviderNames());
                 proxy.AS_Execute("EMP", "DELETE", ref parameters, ref owner);
                 Assert.Empty((object[])proxy.AS_GetRecords("EMP", -1, out recsOut, 0, null, ref parameters, ref owner));
+                var resumed = TimeOutNextCall(server, proxy);
+                Assert.Contains("TimeoutException", Assert.Throws<COMException>(() => proxy.AS_ApplyUpdates("EMP", new object[] { "r3" }, 0, out errors, ref owner)).Message);
+                resumed.Wait();
             }
         }
 
@@ -162,7 +183,7 @@ namespace AppServerComBridge.Tests
                 server.Start(StandIn.Password);
                 int errors, recsOut;
                 object owner = null, parameters = DBNull.Value;
-                proxy.AS_ApplyUpdates("P", new object[] { "r" }, 0, out errors, ref owner);
+                server.Connect().AS_ApplyUpdates("P", new object[] { "r" }, 0, out errors, ref owner);
                 Assert.Equal(new object[] { "r" }, (object[])proxy.AS_GetRecords("P", -1, out recsOut, 0, null, ref parameters, ref owner));
             }
         }
@@ -175,9 +196,9 @@ namespace AppServerComBridge.Tests
                 var proxy = server.Connect();
                 server.End();
                 server.Start("changed");
-                object dataOut;
-                string error;
-                Assert.Contains("rejected", Assert.Throws<COMException>(() => proxy.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error)).Message);
+                int recsOut;
+                object owner = null, parameters = DBNull.Value;
+                Assert.Contains("rejected", Assert.Throws<COMException>(() => proxy.AS_GetRecords("P", -1, out recsOut, 0, null, ref parameters, ref owner)).Message);
             }
         }
 

@@ -54,6 +54,12 @@ namespace AppServerComBridge.Tests
             throw new TimeoutException("The stand-in printed no line with " + text);
         }
 
+        /// <summary>Sends the stand-in's process a signal, such as STOP or CONT.</summary>
+        public void Signal(string name)
+        {
+            Process.Start("sh", "-c \"kill -" + name + " " + process.Id + "\"").WaitForExit();
+        }
+
         public void End()
         {
             process.Kill();

@@ -93,7 +93,7 @@ namespace AppServerComBridge
                 mresult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result becomes DBNull so the COM caller receives a null Variant instead
                 // of an empty reference.
-                return (mresult == null ? (object)System.DBNull.Value : mresult);
+                return (mresult == null ? System.DBNull.Value : mresult);
 
             }
             catch (System.ServiceModel.FaultException ex)
@@ -109,7 +109,7 @@ namespace AppServerComBridge
                 // the sibling handlers, so it reaches the caller unwrapped.
                 InicializaServer();
                 mresult = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (mresult == null ? (object)System.DBNull.Value : mresult);
+                return (mresult == null ? System.DBNull.Value : mresult);
 
             }
             catch (TimeoutException te)
@@ -513,8 +513,7 @@ namespace AppServerComBridge
             {
                     // Must be an object array; a null input passes through the cast as null.
                     object[] vrIn = (object[])pDataIN;
-                    int mresult = com.GenerarRMT(vrIn);
-                    return mresult;
+                    return com.GenerarRMT(vrIn);
             }
             catch (FaultException ex)
             {

@@ -103,7 +103,7 @@ namespace AppServerComBridge
                 // trigger a reconnect and a replayed update.
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 // Reconnects and retries once. An exception thrown by the retry is not caught by
                 // the sibling handlers, so it reaches the caller unwrapped.
@@ -157,7 +157,7 @@ namespace AppServerComBridge
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 // vParams was built before the try, so the retry sends the same wrapped
@@ -167,7 +167,7 @@ namespace AppServerComBridge
                 return mresult;
 
             }
-            catch (TimeoutException te)
+            catch (TimeoutException)
             {
                 InicializaServer();
                 mresult = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref vParams, ref OwnerData);
@@ -203,7 +203,7 @@ namespace AppServerComBridge
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 // A dropped connection reconnects and retries once. A timeout does not retry and
                 // is reported with the inactivity message.
@@ -234,7 +234,7 @@ namespace AppServerComBridge
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 // Retried once after reconnecting; timeouts are reported instead of retried.
                 InicializaServer();
@@ -264,7 +264,7 @@ namespace AppServerComBridge
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 // Retried once after reconnecting; OwnerData still holds whatever the failed call
                 // left in it.
@@ -295,7 +295,7 @@ namespace AppServerComBridge
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 // Retried once after reconnecting; timeouts are reported instead of retried.
                 InicializaServer();
@@ -579,7 +579,7 @@ namespace AppServerComBridge
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException ce)
+            catch (System.ServiceModel.CommunicationException)
             {
                 InicializaServer();
                 // vrIn and vrOut are scoped to the try block, so they are declared and cast again

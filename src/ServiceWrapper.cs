@@ -3,7 +3,7 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     /// <summary>
-    /// Builds the WCF client of contract T for the service named valueB on the server valueA
+    /// Builds the WCF client of contract T for the service named serviceName on the server
     /// (host:port), over net.tcp.
     /// </summary>
     public class ServiceWrapper<T>
@@ -13,10 +13,10 @@ namespace KactusDiscovery
         /// </summary>
         public T Channel { get; private set; }
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string server, string serviceName)
         {
             var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+                new EndpointAddress("net.tcp://" + server + "/" + serviceName));
             KnownTypesBehavior.Apply(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
